@@ -108,7 +108,7 @@ namespace Microsoft.SmallBasic.Library
       lock (images)
       {
         string name = "ImageList" + (images.Count + 1);
-        images[name] = new Bitmap(File.Local(imagePath));
+        images[name] = Load(imagePath);
         return name;
       }
     }
@@ -116,7 +116,14 @@ namespace Microsoft.SmallBasic.Library
     internal static Image Find(Primitive imageNameOrPath)
     {
       lock (images)
-        return images.TryGetValue(imageNameOrPath.ToString(), out Image image) ? image : new Bitmap(File.Local(imageNameOrPath));
+        return images.TryGetValue(imageNameOrPath.ToString(), out Image image) ? image : Load(imageNameOrPath);
+    }
+
+    // Copied into 32 bits a pixel, which fades also where the file has no alpha of its own.
+    private static Image Load(Primitive imagePath)
+    {
+      using (var file = new Bitmap(File.Local(imagePath)))
+        return new Bitmap(file);
     }
 
     public static Primitive GetWidthOfImage(Primitive imageName) => Find(imageName).Width;
