@@ -82,7 +82,6 @@ namespace Microsoft.SmallBasic.Library
   public static class GraphicsWindow
   {
     internal static readonly Window Window = Window.Start();
-    private static Primitive backgroundColor = "White", brushColor = "SlateBlue", canResize = "True";
 
     public static event SmallBasicCallback KeyDown, KeyUp;
 
@@ -100,19 +99,16 @@ namespace Microsoft.SmallBasic.Library
 
     public static Primitive Title
     {
-      get => Window.Run(() => Window.Text);
       set => Window.Run(() => Window.Text = value.ToString());
     }
 
     public static Primitive Left
     {
-      get => Window.Run(() => Window.Left);
       set => Window.Run(() => Window.Left = (int) value.Number);
     }
 
     public static Primitive Top
     {
-      get => Window.Run(() => Window.Top);
       set => Window.Run(() => Window.Top = (int) value.Number);
     }
 
@@ -141,10 +137,8 @@ namespace Microsoft.SmallBasic.Library
 
     public static Primitive CanResize
     {
-      get => canResize;
       set
       {
-        canResize = value;
         Window.Run(() =>
         {
           Window.MaximizeBox = Primitive.ConvertToBoolean(value);
@@ -155,10 +149,8 @@ namespace Microsoft.SmallBasic.Library
 
     public static Primitive BackgroundColor
     {
-      get => backgroundColor;
       set
       {
-        backgroundColor = value;
         lock (Window.Shapes)
         {
           Window.BackgroundColor = ColorTranslator.FromHtml(value.ToString());
@@ -168,11 +160,7 @@ namespace Microsoft.SmallBasic.Library
       }
     }
 
-    public static Primitive BrushColor
-    {
-      get => brushColor;
-      set => brushColor = value;
-    }
+    public static Primitive BrushColor { internal get; set; } = "SlateBlue";
 
     public static void DrawImage(Primitive imageName, Primitive x, Primitive y)
     {

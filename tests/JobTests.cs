@@ -53,10 +53,8 @@ public class JobTests
   [Fact]
   public void FlyingFollowsTheKeysGravityAndHolesWhileTheTitleCountsSeconds()
   {
-    using (var player = new Player(("A", Space, Far)))
+    using (var player = Player.Choosing("A", Space, Far))
     {
-      player.WaitForLevels();
-      player.Click(35, 35);
       player.WaitForFlight();
       PointF start = player.Rocket();
       double seconds = player.Seconds();
@@ -66,10 +64,8 @@ public class JobTests
       Assert.True(player.Rocket().X > start.X + 10, "the rocket turned right and flew along its nose");
       Assert.True(player.Seconds() > seconds, "the title counts the seconds");
     }
-    using (var player = new Player(("A", Space, "5;1;900;60;1;-20;0;200;360")))
+    using (var player = Player.Choosing("A", Space, "5;1;900;60;1;-20;0;200;360"))
     {
-      player.WaitForLevels();
-      player.Click(35, 35);
       player.WaitForFlight();
       PointF start = player.Rocket();
       Thread.Sleep(1000);
@@ -82,10 +78,8 @@ public class JobTests
   [Fact]
   public void CollectingTheLastCosmonautSaysTadaaaAndStartsTheLevelAgain()
   {
-    using (var player = new Player(("A", Space, AtStart)))
+    using (var player = Player.Choosing("A", Space, AtStart))
     {
-      player.WaitForLevels();
-      player.Click(35, 35);
       Assert.Matches("^Tadaaa! [0-9.]+ vteřin\\.$", player.Message());
       Assert.StartsWith("Tadaaa! ", player.Message());
     }
@@ -96,10 +90,8 @@ public class JobTests
   [InlineData(true)]
   public void CrashingIntoABrightPixelOrOutOfTheWindowSaysNepovedloAndStartsAgain(bool flyOut)
   {
-    using (var player = new Player(("A", flyOut ? Space : Color.White, Far)))
+    using (var player = Player.Choosing("A", flyOut ? Space : Color.White, Far))
     {
-      player.WaitForLevels();
-      player.Click(35, 35);
       if (flyOut)
       {
         player.WaitForFlight();
@@ -114,10 +106,8 @@ public class JobTests
   [Fact]
   public void AChangedLevelIsReportedAndItsScoreIsNotSent()
   {
-    using (var player = new Player(("Level-01", Space, AtStart)))
+    using (var player = Player.Choosing("Level-01", Space, AtStart))
     {
-      player.WaitForLevels();
-      player.Click(35, 35);
       Assert.Equal("Level byl upraven. Skore nebude uloženo.", player.Message());
       Assert.StartsWith("Tadaaa! ", player.Message());
       Assert.StartsWith("Tadaaa! ", player.Message());
@@ -127,10 +117,8 @@ public class JobTests
   [Fact]
   public void EscapeEndsTheProgram()
   {
-    using (var player = new Player(("A", Space, Far)))
+    using (var player = Player.Choosing("A", Space, Far))
     {
-      player.WaitForLevels();
-      player.Click(35, 35);
       player.WaitForFlight();
       player.Hold("Escape", 100);
       Assert.True(player.Game.WaitForExit(5000), "the program ended");

@@ -105,6 +105,15 @@ internal sealed class Player : IDisposable
     return new PointF(x / count, y / count);
   }
 
+  // Starts the game with one level and chooses it.
+  internal static Player Choosing(string name, Color ground, string values)
+  {
+    var player = new Player((name, ground, values));
+    player.WaitForLevels();
+    player.Click(35, 35);
+    return player;
+  }
+
   internal void WaitForLevels() => Until(() => At(35, 35).R > 200, "the level buttons");
 
   internal void Click(int x, int y) => Run("xdotool", $"mousemove {left + x} {top + y} click 1");
