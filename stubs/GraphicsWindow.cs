@@ -126,38 +126,33 @@ namespace Microsoft.SmallBasic.Library
 
     private static void Resize(int width, int height)
     {
+      Clear(new Bitmap(width, height), Window.BackgroundColor);
+      Window.Run(() => Window.ClientSize = new Size(width, height));
+    }
+
+    private static void Clear(Bitmap background, Color color)
+    {
       lock (Window.Shapes)
       {
-        Window.Background = new Bitmap(width, height);
-        using (Graphics graphics = Graphics.FromImage(Window.Background))
-          graphics.Clear(Window.BackgroundColor);
+        Window.Background = background;
+        Window.BackgroundColor = color;
+        using (Graphics graphics = Graphics.FromImage(background))
+          graphics.Clear(color);
       }
-      Window.Run(() => Window.ClientSize = new Size(width, height));
     }
 
     public static Primitive CanResize
     {
-      set
+      set => Window.Run(() =>
       {
-        Window.Run(() =>
-        {
-          Window.MaximizeBox = Primitive.ConvertToBoolean(value);
-          Window.FormBorderStyle = Window.MaximizeBox ? FormBorderStyle.Sizable : FormBorderStyle.FixedSingle;
-        });
-      }
+        Window.MaximizeBox = Primitive.ConvertToBoolean(value);
+        Window.FormBorderStyle = Window.MaximizeBox ? FormBorderStyle.Sizable : FormBorderStyle.FixedSingle;
+      });
     }
 
     public static Primitive BackgroundColor
     {
-      set
-      {
-        lock (Window.Shapes)
-        {
-          Window.BackgroundColor = ColorTranslator.FromHtml(value.ToString());
-          using (Graphics graphics = Graphics.FromImage(Window.Background))
-            graphics.Clear(Window.BackgroundColor);
-        }
-      }
+      set => Clear(Window.Background, ColorTranslator.FromHtml(value.ToString()));
     }
 
     public static Primitive BrushColor { internal get; set; } = "SlateBlue";
