@@ -237,7 +237,7 @@ internal sealed class _SmallBasicProgram
         if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(_SmallBasicProgram.web == (Primitive) "false", Controls.GetTextBoxText(_SmallBasicProgram.nickname) != (Primitive) ""), Primitive.GetArrayValue(_SmallBasicProgram.level, "sinslavy") == (Primitive) "true")))
         {
           GraphicsWindow.ShowMessage((Primitive) "Teď pošlu tvé skore na internet.", _SmallBasicProgram.programname);
-          Network.GetWebPageContents((Primitive) "http://www.games.example/gravity-damnation/insert-score/?nick=" + Controls.GetTextBoxText(_SmallBasicProgram.nickname) + (Primitive) "&level=" + Primitive.GetArrayValue(_SmallBasicProgram.level, "name") + (Primitive) "&score=" + _SmallBasicProgram.seconds);
+          Network.GetWebPageContents((Primitive) "http://www.games.example/gravity-damnation/insert-score/?nick=" + (Primitive) System.Uri.EscapeDataString(Controls.GetTextBoxText(_SmallBasicProgram.nickname).ToString()) + (Primitive) "&level=" + Primitive.GetArrayValue(_SmallBasicProgram.level, "name") + (Primitive) "&score=" + _SmallBasicProgram.seconds);
         }
         _SmallBasicProgram.init();
       }
