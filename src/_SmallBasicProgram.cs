@@ -118,7 +118,7 @@ internal sealed class _SmallBasicProgram
     GraphicsWindow.Left = (Desktop.Width - 960.0) / 2.0;
     GraphicsWindow.Top = (Desktop.Height - 720.0 - 40.0) / 2.0;
     GraphicsWindow.BrushColor = "Black";
-    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == (Primitive) "true"))
+    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == "true"))
     {
       _SmallBasicProgram.path = Primitive.SetArrayValue("http://www.games.example/files/programy/GravityDamnation/images/", _SmallBasicProgram.path, "images");
       _SmallBasicProgram.path = Primitive.SetArrayValue("http://www.games.example/files/programy/GravityDamnation/levels/", _SmallBasicProgram.path, "levels");
@@ -153,7 +153,7 @@ internal sealed class _SmallBasicProgram
     Sound.PlayMusic("C20 D20 E20 F20 G20 A20 B20");
     Controls.ButtonClicked += new SmallBasicCallback(_SmallBasicProgram.levelchoosen);
     _SmallBasicProgram.level = Primitive.SetArrayValue("", _SmallBasicProgram.level, "name");
-    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == (Primitive) "false"))
+    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == "false"))
     {
       GraphicsWindow.BrushColor = "white";
       _SmallBasicProgram.nicklabel = Shapes.AddText("Vaše přezdívka (jedno slovo)");
@@ -234,16 +234,16 @@ internal sealed class _SmallBasicProgram
         _SmallBasicProgram.seconds = (_SmallBasicProgram.endtime - _SmallBasicProgram.starttime) / 1000.0;
         Sound.PlayMusic("C20 D20 E20 F20 G20 A20 B20");
         GraphicsWindow.ShowMessage((Primitive) "Tadaaa! " + _SmallBasicProgram.seconds + (Primitive) " vteřin.", _SmallBasicProgram.programname);
-        if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(_SmallBasicProgram.web == (Primitive) "false", Controls.GetTextBoxText(_SmallBasicProgram.nickname) != (Primitive) ""), Primitive.GetArrayValue(_SmallBasicProgram.level, "sinslavy") == (Primitive) "true")))
+        if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(_SmallBasicProgram.web == "false", Controls.GetTextBoxText(_SmallBasicProgram.nickname) != ""), Primitive.GetArrayValue(_SmallBasicProgram.level, "sinslavy") == "true")))
         {
-          GraphicsWindow.ShowMessage((Primitive) "Teď pošlu tvé skore na internet.", _SmallBasicProgram.programname);
+          GraphicsWindow.ShowMessage("Teď pošlu tvé skore na internet.", _SmallBasicProgram.programname);
           Network.GetWebPageContents((Primitive) "http://www.games.example/gravity-damnation/insert-score/?nick=" + (Primitive) System.Uri.EscapeDataString(Controls.GetTextBoxText(_SmallBasicProgram.nickname).ToString()) + (Primitive) "&level=" + Primitive.GetArrayValue(_SmallBasicProgram.level, "name") + (Primitive) "&score=" + _SmallBasicProgram.seconds);
         }
         _SmallBasicProgram.init();
       }
       else
       {
-        if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == (Primitive) "true"))
+        if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == "true"))
         {
           _SmallBasicProgram.color = "#000000";
         }
@@ -275,7 +275,7 @@ internal sealed class _SmallBasicProgram
         Sound.Stop(Primitive.GetArrayValue(_SmallBasicProgram.path, "sounds") + (Primitive) "rocket-run.wav");
         _SmallBasicProgram.rocketsoundstart = 0.0;
       }
-      if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == (Primitive) "false"))
+      if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == "false"))
         GraphicsWindow.Title = _SmallBasicProgram.programname + (Primitive) " " + (Clock.ElapsedMilliseconds - _SmallBasicProgram.starttime) / 1000.0 + (Primitive) " seconds";
       Program.Delay(_SmallBasicProgram.delay);
     }
@@ -302,7 +302,7 @@ internal sealed class _SmallBasicProgram
       Program.Delay(100.0);
     for (_SmallBasicProgram.i = 1.0; Primitive.ConvertToBoolean(_SmallBasicProgram.i <= Array.GetItemCount(_SmallBasicProgram.checkpointy)); _SmallBasicProgram.i += 1.0)
     {
-      if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.checkpointy, _SmallBasicProgram.i), "shape") == (Primitive) ""))
+      if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.checkpointy, _SmallBasicProgram.i), "shape") == ""))
       {
         _SmallBasicProgram.checkpointy = Primitive.SetArrayValue(Primitive.SetArrayValue(Shapes.AddImage(Primitive.GetArrayValue(_SmallBasicProgram.image, "cosmonaut")), Primitive.GetArrayValue(_SmallBasicProgram.checkpointy, _SmallBasicProgram.i), "shape"), _SmallBasicProgram.checkpointy, _SmallBasicProgram.i);
       }
@@ -316,9 +316,9 @@ internal sealed class _SmallBasicProgram
     }
     for (_SmallBasicProgram.i = 1.0; Primitive.ConvertToBoolean(_SmallBasicProgram.i <= Array.GetItemCount(_SmallBasicProgram.diry)); _SmallBasicProgram.i += 1.0)
     {
-      if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.diry, _SmallBasicProgram.i), "show") == (Primitive) "1"))
+      if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.diry, _SmallBasicProgram.i), "show") == "1"))
       {
-        if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.diry, _SmallBasicProgram.i), "shape") == (Primitive) ""))
+        if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.diry, _SmallBasicProgram.i), "shape") == ""))
         {
           _SmallBasicProgram.diry = Primitive.SetArrayValue(Primitive.SetArrayValue(Shapes.AddImage(Primitive.GetArrayValue(_SmallBasicProgram.image, (Primitive) "dira-" + Primitive.GetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.diry, _SmallBasicProgram.i), "typ"))), Primitive.GetArrayValue(_SmallBasicProgram.diry, _SmallBasicProgram.i), "shape"), _SmallBasicProgram.diry, _SmallBasicProgram.i);
         }
@@ -343,11 +343,11 @@ internal sealed class _SmallBasicProgram
         _SmallBasicProgram.j += 1.0;
       }
     }
-    while (Primitive.ConvertToBoolean(Primitive.GetArrayValue(_SmallBasicProgram.level, "path") == (Primitive) ""))
+    while (Primitive.ConvertToBoolean(Primitive.GetArrayValue(_SmallBasicProgram.level, "path") == ""))
       Program.Delay(100.0);
     for (_SmallBasicProgram.i = 1.0; Primitive.ConvertToBoolean(_SmallBasicProgram.i <= Array.GetItemCount(_SmallBasicProgram.button)); _SmallBasicProgram.i += 1.0)
       Controls.HideControl(Primitive.GetArrayValue(_SmallBasicProgram.button, _SmallBasicProgram.i));
-    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == (Primitive) "false"))
+    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == "false"))
     {
       File.WriteLine(File.GetSettingsFilePath(), 1.0, Controls.GetTextBoxText(_SmallBasicProgram.nickname));
       Controls.HideControl(_SmallBasicProgram.nickname);
@@ -358,7 +358,7 @@ internal sealed class _SmallBasicProgram
   internal static void pouzesoubor()
   {
     for (; Primitive.ConvertToBoolean(Text.GetIndexOf(_SmallBasicProgram.soubor, _SmallBasicProgram.delimeter) > 0.0); )
-      _SmallBasicProgram.soubor = Text.GetSubText(_SmallBasicProgram.soubor, Text.GetIndexOf(_SmallBasicProgram.soubor, _SmallBasicProgram.delimeter) + 1.0, Text.GetLength(_SmallBasicProgram.soubor) - Text.GetIndexOf(_SmallBasicProgram.soubor, (Primitive) "\\"));
+      _SmallBasicProgram.soubor = Text.GetSubText(_SmallBasicProgram.soubor, Text.GetIndexOf(_SmallBasicProgram.soubor, _SmallBasicProgram.delimeter) + 1.0, Text.GetLength(_SmallBasicProgram.soubor) - Text.GetIndexOf(_SmallBasicProgram.soubor, "\\"));
     _SmallBasicProgram.soubor = Text.GetSubText(_SmallBasicProgram.soubor, 1.0, Text.GetLength(_SmallBasicProgram.soubor) - 4.0);
   }
 
@@ -367,7 +367,7 @@ internal sealed class _SmallBasicProgram
     _SmallBasicProgram.level = Primitive.SetArrayValue(Controls.GetButtonCaption(Controls.LastClickedButton), _SmallBasicProgram.level, "name");
     _SmallBasicProgram.lvl = Primitive.GetArrayValue(_SmallBasicProgram.path, "levels") + Primitive.GetArrayValue(_SmallBasicProgram.level, "name") + (Primitive) ".png";
     _SmallBasicProgram.soubor = Primitive.GetArrayValue(_SmallBasicProgram.path, "levels") + Primitive.GetArrayValue(_SmallBasicProgram.level, "name") + (Primitive) ".txt";
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Text.StartsWith(Primitive.GetArrayValue(_SmallBasicProgram.level, "name"), "Level-") == (Primitive) "True", Text.GetSubText(Primitive.GetArrayValue(_SmallBasicProgram.level, "name"), 7.0, 2.0) + 0.0 < 11.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Text.StartsWith(Primitive.GetArrayValue(_SmallBasicProgram.level, "name"), "Level-") == "True", Text.GetSubText(Primitive.GetArrayValue(_SmallBasicProgram.level, "name"), 7.0, 2.0) + 0.0 < 11.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "system");
     else
       _SmallBasicProgram.level = Primitive.SetArrayValue("false", _SmallBasicProgram.level, "system");
@@ -381,7 +381,7 @@ internal sealed class _SmallBasicProgram
       _SmallBasicProgram.checksum = Primitive.SetArrayValue(Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") + Text.GetCharacterCode(Text.GetSubText(_SmallBasicProgram.obsah, _SmallBasicProgram.i, 1.0)), _SmallBasicProgram.checksum, "txt_sum");
     _SmallBasicProgram.level = Primitive.SetArrayValue("false", _SmallBasicProgram.level, "sinslavy");
     _SmallBasicProgram.checkintegrity();
-    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == (Primitive) "true"))
+    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == "true"))
       _SmallBasicProgram.loadlevelfromweb();
     else
       _SmallBasicProgram.obsah = File.ReadContents(_SmallBasicProgram.soubor);
@@ -399,7 +399,7 @@ internal sealed class _SmallBasicProgram
       _SmallBasicProgram.j += 1.0;
     }
     _SmallBasicProgram.pocet = Primitive.GetArrayValue(_SmallBasicProgram.obsah, _SmallBasicProgram.j);
-    _SmallBasicProgram.diry = (Primitive) 0;
+    _SmallBasicProgram.diry = 0.0;
     _SmallBasicProgram.j += 1.0;
     for (_SmallBasicProgram.i = 1.0; Primitive.ConvertToBoolean(_SmallBasicProgram.i <= _SmallBasicProgram.pocet); _SmallBasicProgram.i += 1.0)
     {
@@ -421,23 +421,23 @@ internal sealed class _SmallBasicProgram
 
   internal static void keydown()
   {
-    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == (Primitive) "Up"))
+    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == "Up"))
       _SmallBasicProgram.acceleration = 20.0;
-    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == (Primitive) "Left"))
+    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == "Left"))
       _SmallBasicProgram.turn = -10.0;
-    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == (Primitive) "Right"))
+    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == "Right"))
       _SmallBasicProgram.turn = 10.0;
   }
 
   internal static void keyup()
   {
-    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == (Primitive) "Up"))
+    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == "Up"))
       _SmallBasicProgram.acceleration = 0.0;
-    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == (Primitive) "Left"))
+    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == "Left"))
       _SmallBasicProgram.turn = 0.0;
-    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == (Primitive) "Right"))
+    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == "Right"))
       _SmallBasicProgram.turn = 0.0;
-    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == (Primitive) "Escape"))
+    if (Primitive.ConvertToBoolean(GraphicsWindow.LastKey == "Escape"))
       Program.End();
   }
 
@@ -460,11 +460,11 @@ internal sealed class _SmallBasicProgram
   internal static void obsahtoarray()
   {
     _SmallBasicProgram.oldobsah = _SmallBasicProgram.obsah;
-    _SmallBasicProgram.obsah = (Primitive) "";
+    _SmallBasicProgram.obsah = "";
     _SmallBasicProgram.k = 1.0;
-    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == (Primitive) "true"))
+    if (Primitive.ConvertToBoolean(_SmallBasicProgram.web == "true"))
     {
-      _SmallBasicProgram.enter = (Primitive) ";";
+      _SmallBasicProgram.enter = ";";
     }
     else
     {
@@ -473,7 +473,7 @@ internal sealed class _SmallBasicProgram
     for (; Primitive.ConvertToBoolean(Text.GetIndexOf(_SmallBasicProgram.oldobsah, _SmallBasicProgram.enter) > 0.0); _SmallBasicProgram.oldobsah = Text.GetSubTextToEnd(_SmallBasicProgram.oldobsah, _SmallBasicProgram.pos + Text.GetLength(_SmallBasicProgram.enter)))
     {
       _SmallBasicProgram.pos = Text.GetIndexOf(_SmallBasicProgram.oldobsah, _SmallBasicProgram.enter);
-      if (Primitive.ConvertToBoolean(Text.StartsWith(_SmallBasicProgram.oldobsah, (Primitive) "#") != (Primitive) "True"))
+      if (Primitive.ConvertToBoolean(Text.StartsWith(_SmallBasicProgram.oldobsah, "#") != "True"))
       {
         _SmallBasicProgram.obsah = Primitive.SetArrayValue(Text.GetSubText(_SmallBasicProgram.oldobsah, 1.0, _SmallBasicProgram.pos - 1.0), _SmallBasicProgram.obsah, _SmallBasicProgram.k);
         _SmallBasicProgram.k += 1.0;
@@ -485,32 +485,32 @@ internal sealed class _SmallBasicProgram
   internal static void loadlevelfromweb()
   {
     if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(_SmallBasicProgram.path, "levels") + (Primitive) "Level-02.txt" == _SmallBasicProgram.soubor))
-      _SmallBasicProgram.obsah = (Primitive) "0;7;100;100;800;100;100;600;800;600;450;100;150;300;750;300;0";
+      _SmallBasicProgram.obsah = "0;7;100;100;800;100;100;600;800;600;450;100;150;300;750;300;0";
   }
 
   internal static void checkintegrity()
   {
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-01", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 818825522.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 62655.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-01", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 818825522.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 62655.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-02", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2519374795.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 48590.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-02", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2519374795.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 48590.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-03", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2519374795.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 48364.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-03", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2519374795.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 48364.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-04", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 1331137741.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 50965.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-04", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 1331137741.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 50965.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-05", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 1331137741.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 51157.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-05", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 1331137741.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 51157.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-06", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 3631094692.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 47709.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-06", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 3631094692.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 47709.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-07", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2641658195.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 54981.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-07", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2641658195.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 54981.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-08", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2116243720.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 51229.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-08", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 2116243720.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 51229.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-09", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 1952069454.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 50123.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-09", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 1952069454.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 50123.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == (Primitive) "Level-10", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 3357455346.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 54596.0)))
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(Primitive.GetArrayValue(_SmallBasicProgram.level, "name") == "Level-10", Primitive.GetArrayValue(_SmallBasicProgram.checksum, "png_sum") == 3357455346.0), Primitive.GetArrayValue(_SmallBasicProgram.checksum, "txt_sum") == 54596.0)))
       _SmallBasicProgram.level = Primitive.SetArrayValue("true", _SmallBasicProgram.level, "sinslavy");
-    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(_SmallBasicProgram.web == (Primitive) "false", Primitive.GetArrayValue(_SmallBasicProgram.level, "system") == (Primitive) "true"), Primitive.GetArrayValue(_SmallBasicProgram.level, "sinslavy") == (Primitive) "false")))
-      GraphicsWindow.ShowMessage((Primitive) "Level byl upraven. Skore nebude uloženo.", _SmallBasicProgram.programname);
+    if (Primitive.ConvertToBoolean(Primitive.op_And(Primitive.op_And(_SmallBasicProgram.web == "false", Primitive.GetArrayValue(_SmallBasicProgram.level, "system") == "true"), Primitive.GetArrayValue(_SmallBasicProgram.level, "sinslavy") == "false")))
+      GraphicsWindow.ShowMessage("Level byl upraven. Skore nebude uloženo.", _SmallBasicProgram.programname);
   }
 }
